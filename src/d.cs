@@ -1,0 +1,15 @@
+namespace SolraRix
+{
+    /// <summary>
+    /// Event data handed to the download complete callback when the file is already downloaded.
+    /// </summary>
+    public class d<T>
+    {
+        public d(T value)
+        {
+            Value = value;
+        }
+        public T Value { get; }
+
+    }
+}

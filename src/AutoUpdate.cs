@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
+using System.IO.Compression;
 using System.Net;
 using System.Runtime.InteropServices;
 using System.Threading;
@@ -131,6 +132,18 @@ namespace SolraRix
             {
                 try
                 {
+                    using (ZipArchive archive = ZipFile.OpenRead(foundFile[0]))
+                    {
+                        foreach (ZipArchiveEntry entry in archive.Entries)
+                        {
+                            string target = Path.Combine(ChatS.PathUpdate, entry.FullName);
+                            Directory.CreateDirectory(Path.GetDirectoryName(target));
+                            if (entry.Name != "")
+                            {
+                                entry.ExtractToFile(target, true);
+                            }
+                        }
+                    }
                     onSuccess(false, "Extraction complete.");
                 }
                 catch (Exception ex)
@@ -186,7 +199,7 @@ namespace SolraRix
                 RedirectStandardOutput = false,
                 CreateNoWindow = false,
                 WindowStyle = ProcessWindowStyle.Normal,
-                Arguments = "\"" + mainExe + "\" \"" + updateZip + "\" \"" + startupfolder
+                Arguments = "\"" + mainExe + "\" \"" + updateZip + "\" \"" + startupfolder + "\""
             };
 
             Process process = new();

@@ -5,9 +5,12 @@ namespace SolraRix;
 
 public static class IdGenerator2
 {
-    public static long NextId()
+    static IdGenerator2()
     {
         YitIdHelper.SetIdGenerator(new IdGeneratorOptions(1));
+    }
+    public static long NextId()
+    {
         return YitIdHelper.NextId();
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the NuGet package IdGenerator, which is not served here: only the members that
 // IdGenerator2 calls. Snowflake-style ids from the milliseconds since 2020-01-01, the worker id and
-// a sequence; they are positive and rise within one process, however often the options are set.
+// a sequence; they are positive and rise from one generator. Setting the options starts a fresh
+// generator, with its time and sequence reset.
 namespace GZ.IdGenerator
 {
     using System;
@@ -24,7 +25,12 @@ namespace GZ.IdGenerator
 
         public static void SetIdGenerator(IdGeneratorOptions idGeneratorOptions)
         {
-            options = idGeneratorOptions;
+            lock (Gate)
+            {
+                options = idGeneratorOptions;
+                lastMilliseconds = 0;
+                sequence = 0;
+            }
         }
 
         public static long NextId()

@@ -100,7 +100,7 @@ namespace SolraRix
         }
         public void CancelDownloadUpdate()
         {
-            webClient.CancelAsync();
+            webClient?.CancelAsync();
         }
         private static string FormatFileSize(double bytes)
         {

@@ -50,6 +50,7 @@ namespace SolraRix.Tests
             object second = null;
             autoUpdate.PerformDownloadUpdate(url, null, (sender, e) => second = e);
             Assert.IsType<d<string>>(second);
+            autoUpdate.CancelDownloadUpdate();
         }
 
         [Fact]

@@ -199,7 +199,8 @@ namespace SolraRix
                 RedirectStandardOutput = false,
                 CreateNoWindow = false,
                 WindowStyle = ProcessWindowStyle.Normal,
-                Arguments = "\"" + mainExe + "\" \"" + updateZip + "\" \"" + startupfolder + "\""
+                // sep once more before the closing quote, so that Windows reads the folder's trailing \ as \, not as an escaped quote.
+                Arguments = "\"" + mainExe + "\" \"" + updateZip + "\" \"" + startupfolder + sep + "\""
             };
 
             Process process = new();

@@ -132,11 +132,12 @@ namespace SolraRix
             {
                 try
                 {
+                    string folder = ChatS.PathUpdate;
                     using (ZipArchive archive = ZipFile.OpenRead(foundFile[0]))
                     {
                         foreach (ZipArchiveEntry entry in archive.Entries)
                         {
-                            string target = Path.Combine(ChatS.PathUpdate, entry.FullName);
+                            string target = Path.Combine(folder, entry.FullName);
                             Directory.CreateDirectory(Path.GetDirectoryName(target));
                             if (entry.Name != "")
                             {

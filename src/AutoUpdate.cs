@@ -34,7 +34,7 @@ namespace SolraRix
                     downloadCompleteFunc = DownloadComplete;
                 }
                 object sender = null;
-                d<string> e = new d<string>(null);
+                DownloadCompleteArgs<string> e = new DownloadCompleteArgs<string>(null);
                 downloadCompleteFunc(sender, e);
             }
             else

@@ -49,7 +49,7 @@ namespace SolraRix.Tests
             Assert.Contains((3000 / 1024.0).ToString("N2") + " KB", totals);
             object second = null;
             autoUpdate.PerformDownloadUpdate(url, null, (sender, e) => second = e);
-            Assert.IsType<d<string>>(second);
+            Assert.IsType<DownloadCompleteArgs<string>>(second);
             autoUpdate.CancelDownloadUpdate();
         }
 

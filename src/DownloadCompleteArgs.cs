@@ -3,9 +3,9 @@ namespace SolraRix
     /// <summary>
     /// Event data handed to the download complete callback when the file is already downloaded.
     /// </summary>
-    public class d<T>
+    public class DownloadCompleteArgs<T>
     {
-        public d(T value)
+        public DownloadCompleteArgs(T value)
         {
             Value = value;
         }

@@ -33,9 +33,7 @@ namespace SolraRix
                 {
                     downloadCompleteFunc = DownloadComplete;
                 }
-                object sender = null;
-                DownloadCompleteArgs<string> e = new DownloadCompleteArgs<string>(null);
-                downloadCompleteFunc(sender, e);
+                downloadCompleteFunc(null, new DownloadCompleteArgs<string>(null));
             }
             else
             {
@@ -121,11 +119,6 @@ namespace SolraRix
         }
         public void ApplyUpdate(string obsalinVersion, Action<bool, string> onSuccess)
         {
-            string sep = "\\";
-            if (RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
-            {
-                sep = "/";
-            }
             string fileUpdate = "SolraRixv" + obsalinVersion + ".zip";
             string[] foundFile = SearchFilesByPartialName(ChatS.PathUpdate, fileUpdate);
             if (foundFile.Length > 0)
@@ -187,11 +180,10 @@ namespace SolraRix
 
             string updaterExe = Path.Combine(ChatS.PathUpdate, "ObsalinUpdater.exe");
             string assemblyName = System.Reflection.Assembly.GetEntryAssembly().GetName().Name;
-            string filaZipUpdate = Path.Combine(ChatS.PathUpdate, assemblyName + "v" + ChatS.Version + ".zip");
 
             string mainExe = Path.Combine(ChatS.PathBin, assemblyName + ".exe");
             string startupfolder = ChatS.PathRoot + sep;
-            string updateZip = filaZipUpdate;
+            string updateZip = Path.Combine(ChatS.PathUpdate, assemblyName + "v" + ChatS.Version + ".zip");
 
             ProcessStartInfo startInfo = new()
             {
@@ -211,8 +203,7 @@ namespace SolraRix
         private static string[] SearchFilesByPartialName(string folderPath, string partialName)
         {
             string dataSearch = "*" + partialName + "*";
-            string[] files = Directory.GetFiles(folderPath, dataSearch);
-            return files;
+            return Directory.GetFiles(folderPath, dataSearch);
         }
         public static void DownloadProgress(int progress, string downloaded, string totalDownloaded, string speedDownload)
         {
